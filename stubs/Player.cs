@@ -173,7 +173,7 @@ public static class Player
         new Thread(() =>
         {
             string line;
-            while ((line = Console.ReadLine()) != null) lines.Enqueue(line.Trim());
+            while ((line = Console.ReadLine()) != null) if (line.Trim() != "") lines.Enqueue(line.Trim());
             ended = true;
         }) { IsBackground = true }.Start();
 

@@ -162,9 +162,8 @@ public class UIController : MonoBehaviour
         Instance = this;
         eventsystem = EventSystem.current;
         ds = new DataService("KBCDB2.s3db");
-        // One less than the row count, and LoadNextQuestion wraps to 1 once the next id reaches
-        // this value. With 100 rows, ids 1 to 98 are played and 99 and 100 never are.
-        TotalQuestions = ds.TotalQuestionsCount() - 1;
+        // The row count: LoadNextQuestion wraps to 1 once the next id passes it, so every id is played.
+        TotalQuestions = ds.TotalQuestionsCount();
         Debug.Log("Total Questions Found" + TotalQuestions);
 
         UM_GameServiceManager.Instance.Connect();
@@ -270,7 +269,7 @@ public class UIController : MonoBehaviour
         // Advances and saves the id right after display, so a swapped or skipped question is not
         // shown again after a restart.
         CurrentDBQuestionNo = CurrentDBQuestionNo + 1;
-        if (CurrentDBQuestionNo >= TotalQuestions)
+        if (CurrentDBQuestionNo > TotalQuestions)
         {
             Debug.Log("Questions End");
             CurrentDBQuestionNo = 1;

@@ -318,6 +318,20 @@ public class GameTests
     }
 
     [Fact]
+    public void EveryQuestionIsAskedBeforePlayWrapsToTheFirst()
+    {
+        int n = new DataService("KBCDB2.s3db").TotalQuestionsCount();
+        PlayerPrefs.SetInt("LastplayedQuestion", n - 2);
+        Start();
+        Click("Play");
+        foreach (var id in new[] { n - 2, n - 1, n, 1 })
+        {
+            Assert.Equal(Question(id).Opt1, Text("OptionA"));
+            Click(Letter(true), "Yes", "Next");
+        }
+    }
+
+    [Fact]
     public void QuestionLightsPlayTheirClip()
     {
         Start();

@@ -191,7 +191,7 @@ public static class Player
                 var view = scene.View();
                 if (view != shown) Console.WriteLine("\n" + (shown = view));
                 bool end = ended;
-                if (lines.TryDequeue(out var command)) { Console.WriteLine("> " + command); scene.Command(command); }
+                if (lines.TryDequeue(out var command)) { Console.WriteLine("> " + command); scene.Command(command); shown = null; }
                 else if (end) break;
             }
             Thread.Sleep(20);

@@ -64,7 +64,11 @@ namespace DG.Tweening
         public static Tween DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false) => new Tween(duration, _ =>
         {
             var a = target.localPosition;
-            return k => target.localPosition = new Vector3(snapping ? MathF.Round(Lerp(a.x, endValue, k)) : Lerp(a.x, endValue, k), a.y, a.z);
+            return k =>
+            {
+                float x = Lerp(a.x, endValue, k);
+                target.localPosition = new Vector3(snapping ? MathF.Round(x) : x, a.y, a.z);
+            };
         });
 
         /// <summary>Types endValue in; relative, it is typed after the text already there.</summary>

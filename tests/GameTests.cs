@@ -34,7 +34,11 @@ public class GameTests
     string Step => scene.ui.selectedQuestion.parent.gameObject.name;
     static Questions Question(int id) => new DataService("KBCDB2.s3db").GetQuestionbyId(id).First();
     static Questions Current => new DataService("KBCDB2.s3db").GetAllQuestions().First(q => q.Opt1 == Text("OptionA"));
-    static string Letter(bool right) => "ABCD"[right ? Current.Answer - 1 : Current.Answer % 4].ToString();
+    static string Letter(bool right)
+    {
+        int answer = Current.Answer;
+        return "ABCD"[right ? answer - 1 : answer % 4].ToString();
+    }
 
     void Reach(int step)
     {

@@ -263,7 +263,7 @@ public class UIController : MonoBehaviour
             tex_Answers[3].GetComponent<Text>().text = p.Opt4;
             tex_Question.text = string.Empty;
             // Clears the text first and types the question in over one second.
-            tex_Question.DOText(p.Question, 1, true, ScrambleMode.None, null).SetRelative().SetEase(Ease.Linear).SetAutoKill(false);
+            tex_Question.DOText(p.Question, 1, true, ScrambleMode.None, null).SetRelative().SetEase(Ease.Linear).SetAutoKill(true);
 
         }
         // Advances and saves the id right after display, so a swapped or skipped question is not
@@ -276,6 +276,10 @@ public class UIController : MonoBehaviour
         }
         GoogleAnalytics.Client.SendEventHit("Android-Question No=", CurrentDBQuestionNo.ToString(), CurrentDBQuestionNo.ToString());
         PlayerPrefs.SetInt("LastplayedQuestion", CurrentDBQuestionNo);
+
+        // Ends a call still running for the question before, so it cannot show this one's answer.
+        StopCoroutine("HidephoneoFriend");
+        PhoneFriendparent.SetActive(false);
 
         if (phoneoFriendAnswer.activeSelf)
         {
@@ -430,7 +434,8 @@ public class UIController : MonoBehaviour
             LifelineButtons[2].transform.GetChild(0).gameObject.SetActive(true);
             txt_callAnswer.text = string.Empty;
             PhoneFriendparent.SetActive(true);
-            StartCoroutine(HidephoneoFriend());
+            // Started by name so LoadNextQuestion can stop it by the same string.
+            StartCoroutine("HidephoneoFriend");
 
             GoogleAnalytics.Client.SendEventHit("Android-LifeLine-Call", CurrentDBQuestionNo.ToString(), CurrentDBQuestionNo.ToString());
         }
@@ -573,17 +578,17 @@ public class UIController : MonoBehaviour
         else
         {
             string WonAmount;
-            // Milestones: below step 5 nothing is kept, steps 5-9 keep step 5's prize, 10-14 keep
-            // step 10's, and 15 keeps the top prize.
-            if (CurrQueNo >= 1 && CurrQueNo <= 4)
+            // Milestones: a wrong answer up to step 5 keeps nothing, steps 6-10 keep step 5's prize,
+            // 11-15 keep step 10's, and only a right answer at step 15 wins the top prize.
+            if (CurrQueNo >= 1 && CurrQueNo <= 5)
             {
                 WonAmount = "0";
             }
-            else if (CurrQueNo >= 5 && CurrQueNo <= 9)
+            else if (CurrQueNo >= 6 && CurrQueNo <= 10)
             {
                 WonAmount = rs_pricelist[5];
             }
-            else if (CurrQueNo >= 10 && CurrQueNo <= 14)
+            else if (CurrQueNo >= 11 && savedclickedanswer + 1 != CurrentQuestion.Answer)
             {
                 WonAmount = rs_pricelist[10];
             }

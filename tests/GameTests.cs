@@ -109,8 +109,9 @@ public class GameTests
     }
 
     [Theory]
-    [InlineData(5, "40,000")]
-    [InlineData(10, "15,00,000")]
+    [InlineData(5, "0")]
+    [InlineData(10, "40,000")]
+    [InlineData(15, "15,00,000")]
     public void AWrongAnswerKeepsTheLastMilestone(int step, string kept)
     {
         Start();
@@ -187,6 +188,10 @@ public class GameTests
         Assert.True(Shown("FriendSays"));
         Click(right, "Yes", "Next");
         Assert.False(Shown("FriendSays"));
+        Click("Home", "Yes", "Play", "Phone", "Yes");
+        Click(Letter(true), "Yes", "Next");
+        Wait(5.1f);
+        Assert.False(Shown("Call") || Shown("FriendSays"));
     }
 
     [Fact]

@@ -35,6 +35,7 @@ public class DataService
 			while(!loadDb.isDone) {}
 			// then save to persistent path
 			System.IO.File.WriteAllBytes(dbPath, loadDb.bytes);
+			loadDb.Dispose();
             Debug.Log("~~~~~~~~Database written~~~~~~~");
         }
 		var filepath = dbPath;

@@ -212,7 +212,7 @@ namespace UnityEngine
     }
 
     /// <summary>Reads a jar:file://archive!/entry URL as that zip entry; any error gives empty bytes, as the engine's does.</summary>
-    public class WWW
+    public class WWW : IDisposable
     {
         public bool isDone = true;
         public byte[] bytes = new byte[0];
@@ -229,6 +229,8 @@ namespace UnityEngine
             }
             catch (Exception e) { Debug.Log("WWW error: " + e.Message); }
         }
+        /// <summary>The entry is read whole in the constructor, so nothing is held.</summary>
+        public void Dispose() { }
     }
 
     public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }

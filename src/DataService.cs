@@ -38,11 +38,10 @@ public class DataService
 			loadDb.Dispose();
             Debug.Log("~~~~~~~~Database written~~~~~~~");
         }
-		var filepath = dbPath;
 		// Opened read-write with Create, so a bad path yields an empty new database rather than an
 		// error here.
-		_connection = new SQLiteConnection(filepath,SQLiteOpenFlags.ReadWrite|SQLiteOpenFlags.Create, false);
-		Debug.Log("~~~~~~Final PATH: " + filepath);
+		_connection = new SQLiteConnection(dbPath,SQLiteOpenFlags.ReadWrite|SQLiteOpenFlags.Create, false);
+		Debug.Log("~~~~~~Final PATH: " + dbPath);
 		
 	}
     public void CreateDB() {

@@ -186,7 +186,7 @@ public class UIController : MonoBehaviour
         set
         {
             _lbScore = value;
-            UM_GameServiceManager.Instance.SubmitScore("TopPlayers", (long)_lbScore);
+            UM_GameServiceManager.Instance.SubmitScore("TopPlayers", _lbScore);
             PlayerPrefs.SetInt("LBscore", _lbScore);
         }
     }
@@ -571,7 +571,7 @@ public class UIController : MonoBehaviour
         if (isnext)
         {
             // Shows the prize for the step just answered.
-            txt_WonAmount.text = rs_pricelist[CurrQueNo].ToString();
+            txt_WonAmount.text = rs_pricelist[CurrQueNo];
             SoundController.Instance.Play_GeneralBg();
 
         }
